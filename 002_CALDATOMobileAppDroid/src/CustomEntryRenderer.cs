@@ -5,6 +5,8 @@ using Android.Widget;
 using Android.Content.Res;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(CALDATO.Mobile.App.Infraestructure.CustomEntry), typeof(CALDATO.Mobile.App.Droid.CustomEntryRenderer))]
+
 namespace CALDATO.Mobile.App.Droid
 {
     public class CustomEntryRenderer : Xamarin.Forms.Platform.Android.EntryRenderer

@@ -3,8 +3,9 @@ using Android.App;
 using Android.Content;
 using CALDATO.Mobile.App.Models;
 using CALDATO.Mobile.App.Infraestructure;
-using CALDATO.Mobile.App.Utils;
 using CALDATO.Mobile.App.Mapeadores;
+
+[assembly: Xamarin.Forms.Dependency(typeof(CALDATO.Mobile.App.Droid.DadosDevice_Android))]
 
 namespace CALDATO.Mobile.App.Droid
 {

@@ -5,6 +5,8 @@ using Android.Content;
 using Android.Net;
 using CALDATO.Mobile.App.Infraestructure;
 
+[assembly: Xamarin.Forms.Dependency(typeof(CALDATO.Mobile.App.Droid.DownloadArquivo_Android))]
+
 namespace CALDATO.Mobile.App.Droid
 {
     class DownloadArquivo_Android : IDownloadArquivo

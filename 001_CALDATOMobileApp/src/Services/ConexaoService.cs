@@ -41,7 +41,7 @@ namespace CALDATO.Mobile.App.Services
 
         /// <summary>
         /// On success the event is raised with empty strings, so subscribers at that moment receive
-        /// blank values.
+        /// blank values. A failure is kept in StatusConexaoCorrente.
         /// </summary>
         public StatusConexao VerificaStatusConexao()
         {
@@ -53,9 +53,9 @@ namespace CALDATO.Mobile.App.Services
                     AbrirTerminalMobile(string.Empty, string.Empty, string.Empty);
                     return StatusConexao.ConectadoComSucesso;
                 }
-                return StatusConexao.ServicoIndisponivel;
+                return StatusConexaoCorrente = StatusConexao.ServicoIndisponivel;
             }
-            return StatusConexao.SemConexaoInternet;
+            return StatusConexaoCorrente = StatusConexao.SemConexaoInternet;
         }
 
         public ObservableCollection<Biblioteca> ObterBibliotecas(string filtro)

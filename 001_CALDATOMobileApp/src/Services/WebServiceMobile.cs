@@ -17,7 +17,7 @@ namespace CALDATO.Mobile.App.Services
         {
         }
 
-        private static readonly string urlWebService = "https://adm.library-service.example/api";
+        private static readonly string urlWebService = Environment.GetEnvironmentVariable("CALDATO_URL_WEBSERVICE") ?? "https://adm.library-service.example/api";
 
         private HttpResponseMessage GetHttpResponseTerminalBiblioteca()
         {

@@ -28,8 +28,8 @@ namespace CALDATO.Mobile.App.Views
 
             BackgroundColor = Color.White;
             var logo = CriarLogo();
-            // The message comes from the state left by the last Conectar. StatusConexaoCorrente is
-            // set only in Conectar and here.
+            // The message comes from the state left by the last check. StatusConexaoCorrente is
+            // set by Conectar and by a failed VerificaStatusConexao.
             var mensagem = ObterMensagemFalhaConexao(conexaoService.StatusConexaoCorrente);
             mensagemConexao = CriarMensagemConexao(mensagem);
             botaoTentarNovamente = CriarBotaoTentarNovamente();
@@ -134,6 +134,13 @@ namespace CALDATO.Mobile.App.Views
 
         private void AbrirTerminalMobile(string url, string dominio, string versaoMobile)
         {
+            // With a library saved, the empty values from VerificaStatusConexao are passed over: the
+            // event from Conectar brings the catalogue's address.
+            if (Settings.NumeroSerie != 0 && string.IsNullOrEmpty(url))
+            {
+                return;
+            }
+
             // The handler removes itself so one success triggers only one navigation.
             conexaoService.AbrirTerminalMobileEvent -= AbrirTerminalMobile;
 

@@ -146,7 +146,8 @@ namespace CALDATO.Mobile.App.Views
                     if (status != StatusConexao.ConectadoComSucesso)
                     {
                         // On failure the retry page replaces this page and registers its own
-                        // handler.
+                        // handler; this one is removed, so only the retry page reacts later.
+                        _conexaoService.AbrirTerminalMobileEvent -= AbrirTerminalMobile;
                         Xamarin.Forms.Application.Current.MainPage = new FalhaConexaoPage(_conexaoService);
                     }
                 }

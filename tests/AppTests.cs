@@ -1,0 +1,136 @@
+using System.IO;
+using System.Linq;
+using CALDATO.Mobile.App.Droid;
+using CALDATO.Mobile.App.Helpers;
+using CALDATO.Mobile.App.Infraestructure;
+using Android.App;
+using Android.Graphics.Drawables;
+using Microsoft.AppCenter;
+using Plugin.Connectivity;
+using Plugin.Settings;
+using Xunit;
+using static Phone;
+using AndroidColor = Android.Graphics.Color;
+
+public class AppTests
+{
+    [Fact]
+    public void StartOpensThePageThatTheConnectionAndTheSavedLibraryCallFor()
+    {
+        CrossConnectivity.Current.AirplaneMode = true;
+        try
+        {
+            Start();
+            Shows("== FalhaConexaoPage ==\n[image 70 bytes]\nSem conexão com a internet.\n[button] Tentar novamente");
+        }
+        finally
+        {
+            CrossConnectivity.Current.AirplaneMode = false;
+        }
+
+        ServerDown();
+        try
+        {
+            Start();
+            Shows("Não foi possível se conectar ao servidor.\nVerifique sua conexão com a internet.\n[button]");
+        }
+        finally
+        {
+            ServerUp();
+        }
+
+        Start();
+        Shows("== InstituicaoPage ==\n[text] (Digite ao menos 3 caracteres)");
+
+        StartCatalogue();
+
+        Start(() => Settings.NumeroSerie = 3);
+        Shows("== FalhaConexaoPage ==\n[image 70 bytes]\nNão foi possível se conectar ao servidor.\n[button]");
+    }
+
+    [Fact]
+    public void AppCenterStartsAndTheInstallIdIsTheDeviceToken()
+    {
+        Start();
+        Printed("[appcenter] Start: Push, Analytics, Crashes");
+        var installId = AppCenter.GetInstallIdAsync().Result.ToString();
+        Assert.Equal(installId, Settings.DeviceToken);
+
+        Start(newDevice: false);
+        Assert.Equal((installId, ""), (Settings.DeviceToken, Settings.LastDeviceToken));
+
+        File.Delete(Path.Combine(DeviceStore.Folder, "appcenter.json"));
+        Start(newDevice: false);
+        Assert.NotEqual(installId, Settings.DeviceToken);
+        Assert.Equal(installId, Settings.LastDeviceToken);
+    }
+
+    [Fact]
+    public void RetryOpensTheSearchPageOrTheCatalogueOnceTheServiceAnswers()
+    {
+        ServerDown();
+        try
+        {
+            Start();
+            CrossConnectivity.Current.AirplaneMode = true;
+            Command("click");
+            Printed("Conectando...");
+            Shows("Sem conexão com a internet.\n[button] Tentar novamente");
+        }
+        finally
+        {
+            CrossConnectivity.Current.AirplaneMode = false;
+            ServerUp();
+        }
+        Command("click");
+        Shows("== InstituicaoPage ==");
+
+        ServerDown();
+        try
+        {
+            Start(() => Settings.NumeroSerie = 1);
+        }
+        finally
+        {
+            ServerUp();
+        }
+        Command("click");
+        ShowsPage(Busca + "&build_app=2");
+    }
+
+    [Fact]
+    public void RetryAfterChoosingAnUnreachablePortalShowsTheMessageAgain()
+    {
+        Start();
+        Command("type campus");
+        Command("tap 1");
+        Command("ok");
+        Shows("== FalhaConexaoPage ==");
+        Command("click");
+        Assert.Contains("Conectando...", Screen);
+        Shows("== FalhaConexaoPage ==\n[image 70 bytes]\nNão foi possível se conectar ao servidor.\n[button]");
+    }
+
+    [Fact]
+    public void APushNotificationShowsItsDialog()
+    {
+        Start();
+        Command("push Aviso | Livro disponível");
+        Shows("[dialog] Aviso\nLivro disponível\n[ok: OK]");
+        Command("ok");
+        Assert.DoesNotContain("[dialog]", Screen);
+    }
+
+    [Fact]
+    public void TheSearchFieldIsWhiteRoundedWithAGrayHint()
+    {
+        Start();
+        var pagina = (Xamarin.Forms.ContentPage)Xamarin.Forms.Application.Current.MainPage;
+        var campo = ((Xamarin.Forms.StackLayout)pagina.Content).Children.OfType<CustomEntry>().Single();
+        var control = ((CustomEntryRenderer)DeviceConsole.RendererOf(campo)).Control;
+
+        var fundo = Assert.IsType<GradientDrawable>(control.Background);
+        Assert.Equal((15f, AndroidColor.White.ToArgb()), (fundo.CornerRadius, fundo.Color));
+        Assert.Equal(AndroidColor.Gray.ToArgb(), control.HintTextColors.DefaultColor);
+    }
+}
