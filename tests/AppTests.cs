@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using CALDATO.Mobile.App.Droid;
 using CALDATO.Mobile.App.Helpers;
 using CALDATO.Mobile.App.Infraestructure;
@@ -49,11 +50,11 @@ public class AppTests
     }
 
     [Fact]
-    public void AppCenterStartsAndTheInstallIdIsTheDeviceToken()
+    public async Task AppCenterStartsAndTheInstallIdIsTheDeviceToken()
     {
         Start();
         Printed("[appcenter] Start: Push, Analytics, Crashes");
-        var installId = AppCenter.GetInstallIdAsync().Result.ToString();
+        var installId = (await AppCenter.GetInstallIdAsync()).ToString();
         Assert.Equal(installId, Settings.DeviceToken);
 
         Start(newDevice: false);
