@@ -91,7 +91,7 @@ namespace Android.App
                     case "ok": Answer(dialogs.Last(), true); break;
                     case "cancel": Answer(dialogs.Last(), false); break;
                     case "click": ((IButtonController)Find<Button>()).SendClicked(); break;
-                    case "open": ((WebViewRenderer)renderers[Find<WebView>()]).Load(argument); break;
+                    case "open": ((WebViewRenderer)RendererOf(Find<WebView>())).Load(argument); break;
                     case "scan": Camera.Scan(argument); break;
                     case "back":
                         if (!Xamarin.Forms.Application.Current.MainPage.SendBackButtonPressed())
@@ -236,7 +236,7 @@ namespace Android.App
                     }
                     break;
                 case WebView web:
-                    var browser = (WebViewRenderer)renderers[web];
+                    var browser = (WebViewRenderer)RendererOf(web);
                     screen.AppendLine("[web] " + (browser.Loading ? "loading " : "") + browser.Address);
                     foreach (Match link in Regex.Matches(browser.Html ?? "", "href=\"([^\"]*)\""))
                     {
