@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Threading.Tasks;
 using CALDATO.Mobile.App.Droid;
 using CALDATO.Mobile.App.Helpers;
@@ -46,6 +47,10 @@ public class AppTests
         StartCatalogue();
 
         Start(() => Settings.NumeroSerie = 3);
+        Shows("== FalhaConexaoPage ==\n[image 70 bytes]\nNão foi possível se conectar ao servidor.\n[button]");
+
+        // A library that the service no longer knows: it answers 404.
+        Start(() => Settings.NumeroSerie = 99);
         Shows("== FalhaConexaoPage ==\n[image 70 bytes]\nNão foi possível se conectar ao servidor.\n[button]");
     }
 
@@ -97,6 +102,36 @@ public class AppTests
         }
         Command("click");
         ShowsPage(Busca + "&build_app=2");
+
+        // The service answers, but its call for the library's terminal fails on the network.
+        var falha = new HttpListener();
+        falha.Prefixes.Add(Endereco + "api/biblioteca/");
+        falha.Start();
+        _ = Task.Run(async () =>
+        {
+            while (falha.IsListening)
+            {
+                // The connection drops after one byte of the ten announced.
+                var resposta = (await falha.GetContextAsync()).Response;
+                resposta.ContentLength64 = 10;
+                resposta.OutputStream.Write(new byte[1]);
+                resposta.Abort();
+            }
+        });
+        try
+        {
+            Start(() => Settings.NumeroSerie = 1);
+            Shows("Verifique sua conexão com a internet.\n[button] Tentar novamente");
+            Command("click");
+            Printed("Conectando...");
+            Shows("Verifique sua conexão com a internet.\n[button] Tentar novamente");
+        }
+        finally
+        {
+            falha.Close();
+        }
+        Command("click");
+        ShowsPage(Busca + "&build_app=2");
     }
 
     [Fact]
@@ -108,14 +143,15 @@ public class AppTests
         Command("ok");
         Shows("== FalhaConexaoPage ==");
         Command("click");
-        Assert.Contains("Conectando...", Screen);
+        Printed("Conectando...");
         Shows("== FalhaConexaoPage ==\n[image 70 bytes]\nNão foi possível se conectar ao servidor.\n[button]");
     }
 
     [Fact]
-    public void APushNotificationShowsItsDialog()
+    public void APushNotificationShowsItsDialogAfterARelaunchToo()
     {
         Start();
+        Start(newDevice: false);
         Command("push Aviso | Livro disponível");
         Shows("[dialog] Aviso\nLivro disponível\n[ok: OK]");
         Command("ok");

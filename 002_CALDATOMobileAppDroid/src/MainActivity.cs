@@ -30,6 +30,13 @@ namespace CALDATO.Mobile.App.Droid
             Platform.Init();
         }
 
+        protected override void OnDestroy()
+        {
+            // The push event is static: the handler goes with this activity, whose dialogs it shows.
+            Push.PushNotificationReceived -= Push_PushNotificationReceived;
+            base.OnDestroy();
+        }
+
         #region App center push
 
         /// <summary>

@@ -191,10 +191,13 @@ namespace Android.App
         protected virtual void OnStart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPause() { }
+        protected virtual void OnDestroy() { }
+
+        internal bool Destroyed { get; private set; }
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
 
-        // The device's side of the lifecycle: launched, sent to the background, brought back.
+        // The device's side of the lifecycle: launched, sent to the background, brought back, finished.
         internal void Launch()
         {
             Application.Context = this;
@@ -206,6 +209,12 @@ namespace Android.App
         internal void Pause() => OnPause();
 
         internal void Resume() => OnResume();
+
+        internal void Destroy()
+        {
+            Destroyed = true;
+            OnDestroy();
+        }
     }
 
     public class AlertDialog

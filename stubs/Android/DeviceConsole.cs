@@ -43,7 +43,8 @@ namespace Android.App
         public static void Post(Action action) => queue.Add(action);
 
         /// <summary>
-        /// Launches the activity on the device, in place of the one before: created, started, resumed.
+        /// Launches the activity on the device, in place of the one before, which is destroyed: created,
+        /// started, resumed.
         /// </summary>
         public static void Start(Activity launched)
         {
@@ -54,6 +55,7 @@ namespace Android.App
             }
             Do(() =>
             {
+                activity?.Destroy();
                 activity = launched;
                 dialogs.Clear();
                 renderers.Clear();
@@ -115,11 +117,12 @@ namespace Android.App
 
         internal static void Show(AlertDialog dialog)
         {
-            // A dialog of an activity no longer on the screen has no window to show in.
-            if (dialog.Context == activity)
+            // As Android's BadTokenException: a destroyed activity has no window to show a dialog in.
+            if (((Activity)dialog.Context).Destroyed)
             {
-                dialogs.Add(dialog);
+                throw new InvalidOperationException("Unable to add window -- is your activity running?");
             }
+            dialogs.Add(dialog);
         }
 
         internal static void Dismiss(AlertDialog dialog) => dialogs.Remove(dialog);

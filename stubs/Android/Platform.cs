@@ -55,6 +55,8 @@ namespace Xamarin.Forms.Platform.Android
 
         protected override void OnStart() => application.SendStart();
 
+        protected override void OnDestroy() => MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+
         protected override void OnPause()
         {
             paused = true;

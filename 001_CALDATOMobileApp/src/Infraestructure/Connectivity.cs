@@ -14,11 +14,13 @@ namespace CALDATO.Mobile.App.Infraestructure
         {
             try
             {
-                var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
                 // Blocks the calling thread for up to ten seconds; any exception, including the
                 // timeout, counts as unreachable.
-                var result = client.GetAsync(url).Result;
-                return result.IsSuccessStatusCode;
+                using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
+                using (var result = client.GetAsync(url).Result)
+                {
+                    return result.IsSuccessStatusCode;
+                }
             }
             catch (Exception)
             {

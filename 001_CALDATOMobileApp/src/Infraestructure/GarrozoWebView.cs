@@ -197,10 +197,13 @@ namespace CALDATO.Mobile.App.Infraestructure
 
         private string RequisitarNomeArquivo(string url)
         {
-            var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-            // Synchronous and blocking; the trimmed response body is used directly as the file
-            // name.
-            return client.GetAsync(url).Result.Content.ReadAsStringAsync().Result.Trim();
+            // Synchronous and blocking; an error status throws, and the trimmed body of a success
+            // is used directly as the file name.
+            using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) })
+            using (var resposta = client.GetAsync(url).Result)
+            {
+                return resposta.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result.Trim();
+            }
         }
 
         public void SingleSignon()

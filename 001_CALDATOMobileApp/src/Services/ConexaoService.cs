@@ -1,5 +1,6 @@
 using CALDATO.Mobile.App.Infraestructure;
 using CALDATO.Mobile.App.Models;
+using System;
 using System.Collections.ObjectModel;
 
 namespace CALDATO.Mobile.App.Services
@@ -61,7 +62,16 @@ namespace CALDATO.Mobile.App.Services
         public ObservableCollection<Biblioteca> ObterBibliotecas(string filtro)
         {
             WebServiceMobile webServiceMobile = new WebServiceMobile();
-            return webServiceMobile.ObterListaBiblioteca(filtro);
+            try
+            {
+                return webServiceMobile.ObterListaBiblioteca(filtro);
+            }
+            catch (AggregateException)
+            {
+                // The service could not be reached, such as on a timeout: no list, as for a
+                // non-success status.
+                return null;
+            }
         }
 
         private StatusConexao ObterConexaoTerminal(out string url, out string dominio, out string versaoMobile)
@@ -71,9 +81,20 @@ namespace CALDATO.Mobile.App.Services
             versaoMobile = null;
 
             WebServiceMobile webServiceMobile = new WebServiceMobile();
-            var terminalBiblioteca = webServiceMobile.ObterTerminalbiblioteca();
+            TerminalBiblioteca terminalBiblioteca;
+            try
+            {
+                terminalBiblioteca = webServiceMobile.ObterTerminalbiblioteca();
+            }
+            catch (AggregateException)
+            {
+                // A timeout or network failure on the blocking call is a failure status, not an
+                // exception for the pages.
+                return StatusConexao.ServicoIndisponivel;
+            }
 
-            if (conectivity.IsReachable(terminalBiblioteca.Url))
+            // Null when the service answers with an error status.
+            if (terminalBiblioteca != null && conectivity.IsReachable(terminalBiblioteca.Url))
             {
                 // Example: a terminal URL ending in "?acesso=app" becomes
                 // "...?acesso=app&build_app=2" with BUILD "2".

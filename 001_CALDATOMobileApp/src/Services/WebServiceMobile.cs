@@ -32,7 +32,7 @@ namespace CALDATO.Mobile.App.Services
         private HttpResponseMessage GetHttpResponseBibliotecas(string valor)
         {
             HttpClient httpClient = new HttpClient();
-            var url = $"{urlWebService}/bibliotecas/{valor}";
+            var url = $"{urlWebService}/bibliotecas/{Uri.EscapeDataString(valor)}";
             httpClient.Timeout = new TimeSpan(0, 0, 10);
 
             return httpClient.GetAsync(url).Result;
@@ -41,8 +41,13 @@ namespace CALDATO.Mobile.App.Services
         public TerminalBiblioteca ObterTerminalbiblioteca()
         {
             var response = GetHttpResponseTerminalBiblioteca();
+            // A non-success status gives null, as in ObterListaBiblioteca.
+            if (!response.IsSuccessStatusCode)
+            {
+                return null;
+            }
+
             var s = response.Content.ReadAsStringAsync().Result;
-            // The status code is not checked, and the body is deserialised as it stands.
             return JsonConvert.DeserializeObject<TerminalBiblioteca>(s);
         }
 

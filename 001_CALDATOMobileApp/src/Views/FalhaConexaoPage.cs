@@ -178,8 +178,8 @@ namespace CALDATO.Mobile.App.Views
             {
                 Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
                 {
-                    // A faulted task, such as an HTTP exception, does not match this condition, so
-                    // the button stays hidden.
+                    // An HTTP failure comes back from Reconectar as false, with its status kept in
+                    // StatusConexaoCorrente.
                     if (task.Status == TaskStatus.RanToCompletion && task.Result == false)
                     {
                         var mensagem = ObterMensagemFalhaConexao(conexaoService.StatusConexaoCorrente);

@@ -113,8 +113,8 @@ namespace CALDATO.Mobile.App.Views
             // Below three characters nothing is sent and the list is emptied.
             if (e.NewTextValue.Length >= 3)
             {
-                // The service returns null on a non-success response, so BibliotecaList can become
-                // null. The ?. in the else branch allows for that.
+                // The service returns null on a non-success response or when it can't be reached,
+                // so BibliotecaList can become null. The ?. in the else branch allows for that.
                 BibliotecaList = _conexaoService.ObterBibliotecas(e.NewTextValue);
                 // The list view is bound to the old collection, so the new one must be set as
                 // ItemsSource again.
@@ -138,8 +138,8 @@ namespace CALDATO.Mobile.App.Views
                     // Settings.NumeroSerie.
                     Settings.NumeroSerie = biblioteca.NumeroSerie;
 
-                    // Each confirmed tap adds another subscription to the shared service, so later
-                    // connections raise this handler again.
+                    // Subscribed for this connection alone: the handler removes itself on success,
+                    // and is removed below on failure.
                     _conexaoService.AbrirTerminalMobileEvent += AbrirTerminalMobile;
                     var status = _conexaoService.Conectar();
 
@@ -160,6 +160,7 @@ namespace CALDATO.Mobile.App.Views
         /// </summary>
         private void AbrirTerminalMobile(string url, string dominio, string versaoMobile)
         {
+            _conexaoService.AbrirTerminalMobileEvent -= AbrirTerminalMobile;
             GarrozoWebViewPageFactory.InstanciarMainPage(url, dominio, versaoMobile);
         }
     }
