@@ -30,16 +30,11 @@ public class AppTests
             CrossConnectivity.Current.AirplaneMode = false;
         }
 
-        ServerDown();
-        try
+        WhileServerDown(() =>
         {
             Start();
             Shows("Não foi possível se conectar ao servidor.\nVerifique sua conexão com a internet.\n[button]");
-        }
-        finally
-        {
-            ServerUp();
-        }
+        });
 
         Start();
         Shows("== InstituicaoPage ==\n[text] (Digite ao menos 3 caracteres)");
@@ -74,32 +69,25 @@ public class AppTests
     [Fact]
     public void RetryOpensTheSearchPageOrTheCatalogueOnceTheServiceAnswers()
     {
-        ServerDown();
-        try
+        WhileServerDown(() =>
         {
             Start();
             CrossConnectivity.Current.AirplaneMode = true;
-            Command("click");
-            Printed("Conectando...");
-            Shows("Sem conexão com a internet.\n[button] Tentar novamente");
-        }
-        finally
-        {
-            CrossConnectivity.Current.AirplaneMode = false;
-            ServerUp();
-        }
+            try
+            {
+                Command("click");
+                Printed("Conectando...");
+                Shows("Sem conexão com a internet.\n[button] Tentar novamente");
+            }
+            finally
+            {
+                CrossConnectivity.Current.AirplaneMode = false;
+            }
+        });
         Command("click");
         Shows("== InstituicaoPage ==");
 
-        ServerDown();
-        try
-        {
-            Start(() => Settings.NumeroSerie = 1);
-        }
-        finally
-        {
-            ServerUp();
-        }
+        WhileServerDown(() => Start(() => Settings.NumeroSerie = 1));
         Command("click");
         ShowsPage(Busca + "&build_app=2");
 

@@ -12,16 +12,11 @@ public class LibraryTests
         Shows("[text] bib\n1. [image 70 bytes] Biblioteca Central\n2. [image 70 bytes] Biblioteca Municipal\n3. [no image] Biblioteca do Campus");
         Assert.DoesNotContain("Centro de Documentação", Screen);
 
-        ServerDown();
-        try
+        WhileServerDown(() =>
         {
             Command("type bibl");
             Assert.DoesNotContain("1.", Screen);
-        }
-        finally
-        {
-            ServerUp();
-        }
+        });
 
         Command("type bi");
         Assert.DoesNotContain("1.", Screen);

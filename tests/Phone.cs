@@ -40,10 +40,21 @@ static class Phone
 
     public static void ServerUp() => server ??= Servidor.Iniciar(Endereco);
 
-    public static void ServerDown()
+    /// <summary>
+    /// Takes the steps with the server stopped, and starts it again after them.
+    /// </summary>
+    public static void WhileServerDown(Action steps)
     {
         server.Close();
         server = null;
+        try
+        {
+            steps();
+        }
+        finally
+        {
+            ServerUp();
+        }
     }
 
     /// <summary>
