@@ -233,7 +233,7 @@ namespace CALDATO.Mobile.App.Infraestructure
             }
         }
 
-        private void DesregisrtarToken()
+        private void DesregistrarToken()
         {
             var tokenAtual = Settings.DeviceToken;
             if (!string.IsNullOrWhiteSpace(tokenAtual))
@@ -254,7 +254,7 @@ namespace CALDATO.Mobile.App.Infraestructure
             // The stored user is cleared before unregistering, so the next start does no automatic
             // sign-in.
             DependencyService.Get<IDadosDevice>().RemoveAppUsuario();
-            DesregisrtarToken();
+            DesregistrarToken();
         }
     }
 }

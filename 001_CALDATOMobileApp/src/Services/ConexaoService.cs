@@ -11,7 +11,7 @@ namespace CALDATO.Mobile.App.Services
     /// </summary>
     public class ConexaoService
     {
-        private Connectivity conectivity;
+        private Connectivity connectivity;
         private readonly string buildApp;
 
         public StatusConexao StatusConexaoCorrente { get; set; }
@@ -22,7 +22,7 @@ namespace CALDATO.Mobile.App.Services
         public ConexaoService(string buildApp)
         {
             this.buildApp = buildApp;
-            conectivity = new Connectivity();
+            connectivity = new Connectivity();
         }
 
         /// <summary>
@@ -46,10 +46,10 @@ namespace CALDATO.Mobile.App.Services
         /// </summary>
         public StatusConexao VerificaStatusConexao()
         {
-            if (conectivity.IsConnected)
+            if (connectivity.IsConnected)
             {
                 // The reachability probe targets the service's "/versao" endpoint.
-                if (conectivity.IsReachable(WebServiceMobile.Url + "/versao"))
+                if (connectivity.IsReachable(WebServiceMobile.Url + "/versao"))
                 {
                     AbrirTerminalMobile(string.Empty, string.Empty, string.Empty);
                     return StatusConexao.ConectadoComSucesso;
@@ -84,7 +84,7 @@ namespace CALDATO.Mobile.App.Services
             TerminalBiblioteca terminalBiblioteca;
             try
             {
-                terminalBiblioteca = webServiceMobile.ObterTerminalbiblioteca();
+                terminalBiblioteca = webServiceMobile.ObterTerminalBiblioteca();
             }
             catch (AggregateException)
             {
@@ -94,7 +94,7 @@ namespace CALDATO.Mobile.App.Services
             }
 
             // Null when the service answers with an error status.
-            if (terminalBiblioteca != null && conectivity.IsReachable(terminalBiblioteca.Url))
+            if (terminalBiblioteca != null && connectivity.IsReachable(terminalBiblioteca.Url))
             {
                 // Example: a terminal URL ending in "?acesso=app" becomes
                 // "...?acesso=app&build_app=2" with BUILD "2".

@@ -38,7 +38,7 @@ namespace CALDATO.Mobile.App.Services
             return httpClient.GetAsync(url).Result;
         }
 
-        public TerminalBiblioteca ObterTerminalbiblioteca()
+        public TerminalBiblioteca ObterTerminalBiblioteca()
         {
             var response = GetHttpResponseTerminalBiblioteca();
             // A non-success status gives null, as in ObterListaBiblioteca.

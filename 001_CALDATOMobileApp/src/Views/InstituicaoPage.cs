@@ -22,7 +22,7 @@ namespace CALDATO.Mobile.App.Views
         {
             _conexaoService = conexaoService;
             var customEntry = CriarFiltroInstituicao();
-            var listView = CriarlistaBiblioteca();
+            var listView = CriarListaBiblioteca();
             var layout = new StackLayout
             {
                 BackgroundColor = Color.FromHex("#D3D3D3"),
@@ -50,7 +50,7 @@ namespace CALDATO.Mobile.App.Views
             return customEntry;
         }
 
-        private ListView CriarlistaBiblioteca()
+        private ListView CriarListaBiblioteca()
         {
             var listView = new ListView
             {
