@@ -44,14 +44,13 @@ namespace CALDATO.Mobile.App.Droid
         /// </summary>
         private void Push_PushNotificationReceived(object sender, PushNotificationReceivedEventArgs e)
         {
-            AlertDialog.Builder Builder = new AlertDialog.Builder(this);
-            AlertDialog alert = Builder.Create();
+            AlertDialog.Builder builder = new AlertDialog.Builder(this);
+            AlertDialog alert = builder.Create();
             alert.SetIcon(Resource.Mipmap.icone92);
             alert.SetTitle(e.Title);
             alert.SetButton("OK", (c, ev) =>
             {
                 alert.Dismiss();
-                return;
             });
             alert.SetMessage(e.Message);
             alert.Show();

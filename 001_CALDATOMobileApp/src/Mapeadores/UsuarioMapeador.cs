@@ -67,9 +67,7 @@ namespace CALDATO.Mobile.App.Mapeadores
         {
             if (!string.IsNullOrEmpty(param))
             {
-                // This array is replaced by the decode result on the next line.
-                byte[] bytes = new byte[param.Length];
-                bytes = Convert.FromBase64String(param);
+                byte[] bytes = Convert.FromBase64String(param);
                 return Encoding.UTF8.GetString(bytes, 0, bytes.Length);
             }
 

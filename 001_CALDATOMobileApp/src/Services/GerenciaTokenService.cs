@@ -42,7 +42,7 @@ namespace CALDATO.Mobile.App.Services
             try
             {
                 var conteudo = new FormUrlEncodedContent(parametros);
-                var resposta = httpClient.PostAsync(UrlGerenciamentoToken, conteudo).Result;
+                httpClient.PostAsync(UrlGerenciamentoToken, conteudo).Wait();
             }
             catch (Exception)
             {
@@ -62,7 +62,7 @@ namespace CALDATO.Mobile.App.Services
             try
             {
                 var conteudo = new FormUrlEncodedContent(parametros);
-                var resposta = httpClient.PostAsync(UrlGerenciamentoToken, conteudo).Result;
+                httpClient.PostAsync(UrlGerenciamentoToken, conteudo).Wait();
             }
             catch (Exception)
             {

@@ -47,8 +47,8 @@ namespace CALDATO.Mobile.App.Services
                 return null;
             }
 
-            var s = response.Content.ReadAsStringAsync().Result;
-            return JsonConvert.DeserializeObject<TerminalBiblioteca>(s);
+            var json = response.Content.ReadAsStringAsync().Result;
+            return JsonConvert.DeserializeObject<TerminalBiblioteca>(json);
         }
 
         public ObservableCollection<Biblioteca> ObterListaBiblioteca(string valor)
@@ -56,8 +56,8 @@ namespace CALDATO.Mobile.App.Services
             var response = GetHttpResponseBibliotecas(valor);
             if (response.IsSuccessStatusCode)
             {
-                var s = response.Content.ReadAsStringAsync().Result;
-                return JsonConvert.DeserializeObject<ObservableCollection<Biblioteca>>(s);
+                var json = response.Content.ReadAsStringAsync().Result;
+                return JsonConvert.DeserializeObject<ObservableCollection<Biblioteca>>(json);
             }
 
             // A non-success status gives null, not an empty list.
