@@ -28,12 +28,12 @@ namespace CALDATO.Mobile.App.Models
                     return null;
                 }
 
-                byte[] ImageFotoBase64 = Convert.FromBase64String(LogoMiniatura);
+                byte[] imagemFotoBase64 = Convert.FromBase64String(LogoMiniatura);
 
                 // Each read gets a fresh stream over the same bytes.
                 return ImageSource.FromStream(() =>
                 {
-                    return new MemoryStream(ImageFotoBase64);
+                    return new MemoryStream(imagemFotoBase64);
                 });
             }
         }
